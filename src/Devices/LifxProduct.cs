@@ -219,9 +219,9 @@ namespace SOLNOTEC.Devices
 		{
 			min = kelvinMin;
 			max = kelvinMax;
-			// Entries are separated by ';'. Empty pieces are dropped, so an empty Upgrades string
+			// Entries are separated by ':'. Empty pieces are dropped, so an empty Upgrades string
 			// leaves the base range unchanged.
-			string[] versions = Upgrades.Split(new char[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries);
+			string[] versions = Upgrades.Split(new char[] { ':' }, System.StringSplitOptions.RemoveEmptyEntries);
 			foreach (string version in versions)
 			{
 				// Each entry must split into exactly four integers: major, minor, min and max. For
