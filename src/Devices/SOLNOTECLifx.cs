@@ -303,8 +303,14 @@ namespace SOLNOTEC.Devices
         {
             onConsole?.Invoke("SOLNOTECLifx.add " + light);
 
-            // Set before onAdd so publishLight sends later changes as updates, not second adds.
-            light.isRegistered = true;
+            // Tested and set under the lock before onAdd, so Link and publishLight on the queue
+            // thread never both add one bulb, and later changes go out as updates.
+            lock (lights)
+            {
+                if (light.isRegistered)
+                    return;
+                light.isRegistered = true;
+            }
             onAdd?.Invoke(light);
         }
 
