@@ -221,24 +221,24 @@ namespace SOLNOTEC.Devices
 			max = kelvinMax;
 			// Entries are separated by ':'. Empty pieces are dropped, so an empty Upgrades string
 			// leaves the base range unchanged.
-			string[] versions = Upgrades.Split(new char[] { ':' }, System.StringSplitOptions.RemoveEmptyEntries);
-			foreach (string version in versions)
+			string[] entries = Upgrades.Split(new char[] { ':' }, System.StringSplitOptions.RemoveEmptyEntries);
+			foreach (string entry in entries)
 			{
 				// Each entry must split into exactly four integers: major, minor, min and max. For
 				// example, "2.80-1500.9000" gives major 2, minor 80, min 1500 and max 9000. Any
 				// entry with a different part count or a non-numeric part is skipped, not treated
 				// as an error.
-				string[] settings = version.Split(':', '-', '.');
-				int major0, minor0, min0, max0;
-				if (settings.Length != 4 || !int.TryParse(settings[0], out major0) || !int.TryParse(settings[1], out minor0) ||
-				    !int.TryParse(settings[2], out min0) || !int.TryParse(settings[3], out max0)) continue;
+				string[] parts = entry.Split(':', '-', '.');
+				int entryMajor, entryMinor, entryMin, entryMax;
+				if (parts.Length != 4 || !int.TryParse(parts[0], out entryMajor) || !int.TryParse(parts[1], out entryMinor) ||
+				    !int.TryParse(parts[2], out entryMin) || !int.TryParse(parts[3], out entryMax)) continue;
 				// An entry applies when the device firmware is at or above its version. Minor is
 				// compared as a whole integer, so firmware 2.8 (minor 8) counts as below 2.77
 				// (minor 77). Entries are not sorted: the last matching entry in string order
 				// wins.
-				if (major < major0 || (major == major0 && minor < minor0)) continue;
-				min = min0;
-				max = max0;
+				if (major < entryMajor || (major == entryMajor && minor < entryMinor)) continue;
+				min = entryMin;
+				max = entryMax;
 			}
 		}
 		/// <summary>
