@@ -448,7 +448,7 @@ namespace SOLNOTEC.Devices
                         break;
                     case LifxPacket.StateHostFirmware:  // firmware version
                         // Offset 16 is read as minor and 18 as major.
-                        light.updateVersion((int)packet.u16(18), (int)packet.u16(16));
+                        light.updateVersion(packet.u16(18), packet.u16(16));
                         break;
                     case LifxPacket.LightState:         // hue, saturation, brightness, kelvin, power, label
                         // Only a full LightState proves the bulb is alive; a power-only reply does
