@@ -371,9 +371,9 @@ namespace SOLNOTEC.Devices
             onConsole?.Invoke("LifxLight.setRGB ID:" + ID + " R:" + R + " G:" + G + " B:" + B);
 
             // RGB carries no brightness, so preserve the existing brightness alongside hue/sat.
-            var kBrightness = I;
+            var brightness = I;
             RGBtoHSV(this);
-            I = kBrightness;
+            I = brightness;
 
             applyHSV();
         }
