@@ -77,7 +77,7 @@ namespace SOLNOTEC.License
 		{
 			onConsole?.Invoke("queryFiles");
 			// A missing flag counts as unset. Noisy overrides both flags.
-			bool Debug = Noisy ? true : ((DebugFileAssembly?.isSet ?? false) || (DebugFileMain?.isSet ?? false));
+			bool Debug = Noisy || (DebugFileAssembly?.isSet ?? false) || (DebugFileMain?.isSet ?? false);
 			// Runs only when the state actually changes, so repeated flag events do not produce
 			// repeated console lines or onChanged calls.
 			if (Debug == isOn) return;
@@ -107,7 +107,7 @@ namespace SOLNOTEC.License
 			onException?.Invoke(error, e);
 		}
 		
-		private void onInternalChanged(bool file)
+		private void onInternalChanged(bool isSet)
 		{
 			queryFiles();
 		}
