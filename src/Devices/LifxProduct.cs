@@ -228,7 +228,7 @@ namespace SOLNOTEC.Devices
 				// example, "2.80-1500.9000" gives major 2, minor 80, min 1500 and max 9000. Any
 				// entry with a different part count or a non-numeric part is skipped, not treated
 				// as an error.
-				string[] parts = entry.Split(':', '-', '.');
+				string[] parts = entry.Split('-', '.');
 				int entryMajor, entryMinor, entryMin, entryMax;
 				if (parts.Length != 4 || !int.TryParse(parts[0], out entryMajor) || !int.TryParse(parts[1], out entryMinor) ||
 				    !int.TryParse(parts[2], out entryMin) || !int.TryParse(parts[3], out entryMax)) continue;
